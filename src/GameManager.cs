@@ -55,8 +55,7 @@ public class GameManager : MonoBehaviour
             directionalLight.colorTemperature = defaultLightTemperature + (lightTemperatureShiftValue * currentTerraformProgress);
             uiController.TerraformProgress(currentTerraformProgress);
 
-            // Win is checked before loss, so if both hold in one frame, both end screens become
-            // active.
+            // Win is checked before loss, so if both hold in one frame, only the win shows.
             if (terraformProgress >= 100)
             {
                 // gameEnded stops every later frame, so the result is shown once and never
@@ -68,8 +67,7 @@ public class GameManager : MonoBehaviour
                 }
                 endScreenSuccess.SetActive(true);
             }
-
-            if (currentTime >= secondsToLose)
+            else if (currentTime >= secondsToLose)
             {
                 gameEnded = true;
                 foreach (GameObject i in uiToDisable)

@@ -89,15 +89,14 @@ public class PlayerScript : MonoBehaviour
     {
         Collider[] collectables = Physics.OverlapSphere(this.transform.position, collectRange, collectableLayer);
 
-        // The battery cap is checked only before the loop, so one frame can push the count past
-        // maxBatteries.
-        if(collectables != null && currentBatteries < maxBatteries)
+        // The battery cap is checked for each battery, so one over the cap stays uncollected.
+        if(collectables != null)
         {
             foreach (Collider i in collectables)
             {
                 // Each collectable counts only once; the flag also starts its flight to the
                 // player.
-                if(!i.GetComponent<Collectable>().isCollected)
+                if(!i.GetComponent<Collectable>().isCollected && currentBatteries < maxBatteries)
                 {
                     i.GetComponent<Collectable>().isCollected = true;
                     currentBatteries++;

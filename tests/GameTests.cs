@@ -38,17 +38,15 @@ public class GameTests
     }
 
     [Fact]
-    public void BatteryInRangeIsCountedShownAndFliesToThePlayer()
+    public void BatteriesInRangeAreCountedUpToTheCapShownAndFlyToThePlayer()
     {
-        scene.Player(Vector3.zero);
-        Collectable battery = scene.Battery(new Vector3(1, 0, 0));
-        Collectable far = scene.Battery(new Vector3(3, 0, 0));
+        Host.Set(scene.Player(Vector3.zero), ("maxBatteries", 2));
+        Collectable[] batteries = { scene.Battery(new Vector3(1, 0, 0)), scene.Battery(new Vector3(-1, 0, 0)), scene.Battery(new Vector3(0, 0, 1)), scene.Battery(new Vector3(3, 0, 0)) };
         Host.Frame(Host.Step);
-        Assert.True(battery.isCollected);
-        Assert.Equal("1", scene.batteryCount.text);
+        Assert.Equal("2", scene.batteryCount.text);
         Host.Run(0.5f);
-        Assert.Same(far, Object.FindObjectOfType<Collectable>());
-        Assert.False(far.isCollected);
+        Assert.Same(batteries[2], Object.FindObjectOfType<Collectable>());
+        Assert.False(batteries[2].isCollected || batteries[3].isCollected);
     }
 
     [Fact]
@@ -134,8 +132,9 @@ public class GameTests
         Assert.InRange(scene.progressBar.value, 10, 49);
         Assert.Equal(4000 + 20 * scene.progressBar.value, scene.sun.colorTemperature, 1);
         scene.manager.terraformProgress = 100;
+        Host.Set(scene.manager, ("secondsToLose", 0f));
         Host.Frame(Host.Step);
-        Assert.True(scene.success.activeSelf && !scene.progressBar.gameObject.activeSelf);
+        Assert.True(scene.success.activeSelf && !scene.lose.activeSelf && !scene.progressBar.gameObject.activeSelf);
     }
 
     [Fact]

@@ -50,8 +50,7 @@ public class InputAction
 }
 
 /// <summary>
-/// The host's input device: sets a control's value by its binding path, such as
-/// "&lt;Gamepad&gt;/leftStick", and the enabled actions bound to it fire.
+/// The host's input device: setting a control by its binding path fires the actions bound to it.
 /// </summary>
 public static class VirtualDevice
 {
