@@ -64,7 +64,7 @@ public static class Host
             Send(script, "Start");
         }
         Broadcast("FixedUpdate");
-        foreach (Rigidbody body in Active().SelectMany(o => o.components).OfType<Rigidbody>())
+        foreach (Rigidbody body in Components().OfType<Rigidbody>())
         {
             body.transform.position += body.velocity * deltaTime;
         }
@@ -86,7 +86,9 @@ public static class Host
 
     internal static IEnumerable<GameObject> Active() => objects.Where(o => o.activeSelf);
 
-    static IEnumerable<MonoBehaviour> Scripts() => Active().SelectMany(o => o.components).OfType<MonoBehaviour>();
+    internal static IEnumerable<Component> Components() => Active().SelectMany(o => o.components);
+
+    static IEnumerable<MonoBehaviour> Scripts() => Components().OfType<MonoBehaviour>();
 
     static void Broadcast(string message)
     {

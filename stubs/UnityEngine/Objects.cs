@@ -30,7 +30,7 @@ public class Object
     // The object leaves the scene at the end of the frame.
     public static void Destroy(Object obj) => Host.destroyed.Add(obj as GameObject);
 
-    public static T FindObjectOfType<T>() => Host.Active().SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+    public static T FindObjectOfType<T>() => Host.Components().OfType<T>().FirstOrDefault();
 }
 
 /// <summary>
