@@ -19,7 +19,6 @@ public static class Host
     internal static readonly List<GameObject> objects = new List<GameObject>();
     internal static readonly HashSet<GameObject> destroyed = new HashSet<GameObject>();
     static readonly List<(MonoBehaviour owner, IEnumerator routine, double at)> coroutines = new List<(MonoBehaviour, IEnumerator, double)>();
-    static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
     static double clock;
 
     public static void Reset()
@@ -122,11 +121,6 @@ public static class Host
     // Calls the message by name, as Unity does, whether it is public or private.
     internal static void Send(Component component, string message)
     {
-        var key = (component.GetType(), message);
-        if (!methods.TryGetValue(key, out MethodInfo method))
-        {
-            methods[key] = method = key.Item1.GetMethod(message, Fields, Type.EmptyTypes);
-        }
-        method?.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
+        component.GetType().GetMethod(message, Fields, Type.EmptyTypes)?.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
     }
 }
