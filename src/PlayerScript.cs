@@ -129,7 +129,7 @@ public class PlayerScript : MonoBehaviour
         }
 
         // Letting go resets progress, so a conversion must be held through in one go.
-        if(placeNew == 0 && currentlySelectedTile != null)
+        if(placeNew == 0 && currentlySelectedTile != null && !currentlySelectedTile.isConverted)
         {
             currentlySelectedTile.conversionValue = 0;
         }

@@ -72,6 +72,8 @@ public class GameTests
 
         VirtualDevice.Set(Program.Button, 1f);
         Host.Run(1);
+        VirtualDevice.Set(Program.Button, 0f);
+        Host.Frame(Host.Step);
         Assert.True(near.isConverted);
         Assert.Equal(2.5f, scene.manager.terraformProgress);
         Assert.Equal("0", scene.batteryCount.text);
