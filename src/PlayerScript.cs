@@ -69,10 +69,10 @@ public class PlayerScript : MonoBehaviour
 
     void Movement()
     {
-        Vector3 targetVelcity = new Vector3(movementValues.x * playerSpeed, 0, movementValues.y * playerSpeed);
+        Vector3 targetVelocity = new Vector3(movementValues.x * playerSpeed, 0, movementValues.y * playerSpeed);
         // Velocity is set directly each frame; diagonals are not normalised, so full diagonal
         // input can be faster than playerSpeed.
-        rb.velocity = targetVelcity;
+        rb.velocity = targetVelocity;
 
         Vector3 lookingVector = new Vector3(movementValues.x, 0, movementValues.y);
         lookingVector.Normalize();
