@@ -14,7 +14,7 @@ namespace UnityEngine;
 public static class Host
 {
     public const float Step = 0.02f;
-    internal const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     internal static readonly List<GameObject> objects = new List<GameObject>();
     internal static readonly HashSet<GameObject> destroyed = new HashSet<GameObject>();
@@ -38,7 +38,7 @@ public static class Host
     {
         foreach (var (field, value) in values)
         {
-            (component.GetType().GetField(field, Fields) ?? throw new MissingFieldException(field)).SetValue(component, value);
+            (component.GetType().GetField(field, Members) ?? throw new MissingFieldException(field)).SetValue(component, value);
         }
         return component;
     }
@@ -121,6 +121,6 @@ public static class Host
     // Calls the message by name, as Unity does, whether it is public or private.
     internal static void Send(Component component, string message)
     {
-        component.GetType().GetMethod(message, Fields, Type.EmptyTypes)?.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
+        component.GetType().GetMethod(message, Members, Type.EmptyTypes)?.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
     }
 }

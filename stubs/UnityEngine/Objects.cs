@@ -65,7 +65,7 @@ public sealed class GameObject : Object
     public T AddComponent<T>() where T : Component, new()
     {
         T component = new T { gameObject = this };
-        foreach (var field in typeof(T).GetFields(Host.Fields).Where(f => f.FieldType.IsArray && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
+        foreach (var field in typeof(T).GetFields(Host.Members).Where(f => f.FieldType.IsArray && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
         {
             field.SetValue(component, field.GetValue(component) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0));
         }
